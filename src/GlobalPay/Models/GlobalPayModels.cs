@@ -13,6 +13,33 @@ namespace Resto.Front.Api.GlobalPayPlugin.GlobalPay.Models
 		public List<RECEIPT> RECEIPT { get; set; }
 	}
 
+	public class RECEIPT
+	{
+		[XmlAttribute(AttributeName = "STYPE")]
+		public string STYPE { get; set; }
+
+		[XmlElement(ElementName = "LF")]
+		public List<LF> LF { get; set; }
+	}
+
+	/// <summary>
+	/// One line of a slip.
+	/// </summary>
+	public class LF
+	{
+		[XmlAttribute(AttributeName = "ID")]
+		public string ID { get; set; }
+
+		[XmlAttribute(AttributeName = "ID_NAME")]
+		public string ID_NAME { get; set; }
+
+		[XmlAttribute(AttributeName = "LEN")]
+		public string LEN { get; set; }
+
+		[XmlText]
+		public string Text { get; set; }
+	}
+
 	public class AuthData
 	{
 		public string AuthCode { get; set; } = string.Empty;
