@@ -162,7 +162,7 @@ namespace Resto.Front.Api.GlobalPayPlugin.Helpers
 							if (field.ID_NAME == "TRANSACTION NUMBER")
 								txn = field.Text.Split(' ')[1];
 							if (field.ID_NAME == "MESSAGE" && field.Text.Split(':')[0] == "AUTH CODE")
-								auth_code = field.Text.Split(' ')[1];
+								auth_code = field.Text.Split(':')[1].Trim();
 							// Masking runs first, so card receives the star-padded text.
 							if (field.ID_NAME == "PAN")
 								card = field.Text;
