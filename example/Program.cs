@@ -27,6 +27,11 @@ namespace Example
 
 	internal class ConsoleViewManager : IViewManager
 	{
+		public bool AskYesNo(string question)
+		{
+			Console.Write(question + " (y/n) ");
+			return Console.ReadLine()?.Trim().ToLowerInvariant() == "y";
+		}
 	}
 
 	internal static class Program

@@ -1,5 +1,6 @@
 using System;
 using com.ingenico.cli.comconcert;
+using Resto.Front.Api.Exceptions;
 using Resto.Front.Api.GlobalPayPlugin.GlobalPay.Models;
 using Resto.Front.Api.GlobalPayPlugin.Helpers;
 using Resto.Front.Api.GlobalPayPlugin.Properties;
@@ -45,6 +46,11 @@ namespace Resto.Front.Api.GlobalPayPlugin
 					ConcertLibraryHelper.CheckResponseStatusAndLog(order, printer, date, table, status);
 					string txn = PrintHelper.PrintCheque(printer, receipt, out bool signature, out string authCode, out string card);
 					PluginContext.Log.Info("Transaction number " + txn);
+					if (signature && !_vm.AskYesNo("Does the customer's signature match the card?"))
+					{
+						PrintHelper.PrintReciept(printer, receipt);
+						throw new PaymentActionFailedException("Signature is not valid");
+					}
 					return new AuthData { AuthCode = authCode, LastFour = card.Substring(Math.Max(0, card.Length - 4)) };
 				}
 				finally

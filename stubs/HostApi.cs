@@ -54,5 +54,9 @@ namespace Resto.Front.Api.UI
 {
 	public interface IViewManager
 	{
+		/// <summary>
+		/// Asks the cashier a question; true for yes.
+		/// </summary>
+		bool AskYesNo(string question);
 	}
 }

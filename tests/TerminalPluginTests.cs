@@ -53,6 +53,14 @@ namespace Tests
 
 	internal class ViewManager : IViewManager
 	{
+		internal bool Answer;
+		internal int Asked;
+
+		public bool AskYesNo(string question)
+		{
+			Asked++;
+			return Answer;
+		}
 	}
 
 	public class TerminalPluginTests
@@ -87,6 +95,31 @@ namespace Tests
 			Assert.Matches("^[0-9]{6}$", authData.AuthCode);
 			Assert.Contains("AUTH CODE: " + authData.AuthCode, lines);
 			Assert.Equal("6781", authData.LastFour);
+			Assert.Equal(0, _viewManager.Asked);
+		}
+
+		[Fact]
+		public void RefusedSignaturePrintsTheVoidSlipAndFails()
+		{
+			COMConcertLibrary.SignatureCard = true;
+
+			Assert.Throws<PaymentActionFailedException>(() => Pay(1m));
+
+			Assert.Equal(1, _viewManager.Asked);
+			Assert.Equal(6, _printer.Slips.Count);
+			Assert.Contains("VOID ", _printer.Lines(4));
+			Assert.Contains("SIGNATURE INVALID", _printer.Lines(5));
+		}
+
+		[Fact]
+		public void AcceptedSignatureEndsThePayment()
+		{
+			COMConcertLibrary.SignatureCard = true;
+			_viewManager.Answer = true;
+
+			Assert.Equal("6781", Pay(1m).LastFour);
+			Assert.Equal(1, _viewManager.Asked);
+			Assert.Equal(4, _printer.Slips.Count);
 		}
 
 		[Fact]
