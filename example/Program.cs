@@ -1,5 +1,6 @@
 // The host's part and no more: creates TerminalPlugin, prints the slips to the console, and runs a
-// sale of the first argument and a refund of the second for order 1, table "1".
+// sale of the first argument and a refund of the second for order 1, table "1", then closes the
+// cafe session.
 using System;
 using System.Globalization;
 using Resto.Front.Api;
@@ -43,6 +44,14 @@ namespace Example
 			var viewManager = new ConsoleViewManager();
 			Run("Sale", () => plugin.Pay(decimal.Parse(args[0], CultureInfo.InvariantCulture), 1, "1", DateTime.Now, printer, viewManager));
 			Run("Refund", () => plugin.Refund(decimal.Parse(args[1], CultureInfo.InvariantCulture), 1, "1", DateTime.Now, printer, viewManager));
+			try
+			{
+				plugin.OnCafeSessionClosing(printer);
+			}
+			catch (PaymentActionFailedException ex)
+			{
+				Console.WriteLine("Session closing failed: " + ex.Message);
+			}
 		}
 
 		private static void Run(string name, Func<AuthData> payment)

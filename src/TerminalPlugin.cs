@@ -25,6 +25,27 @@ namespace Resto.Front.Api.GlobalPayPlugin
 			return ProcessPayment(true, sum, order, table, date, printer, viewManager);
 		}
 
+		/// <summary>
+		/// The host calls this when the cafe session closes; with CafeSessionClosingReport on, the
+		/// terminal's report is printed.
+		/// </summary>
+		public void OnCafeSessionClosing(IReceiptPrinter printer)
+		{
+			if (!Settings.Default.CafeSessionClosingReport)
+				return;
+			ConcertLibraryHelper.CheckConnectionAndLog(ConcertLibraryHelper.LoadLibrary());
+			try
+			{
+				ConcertLibraryHelper.LogResult();
+				ConcertLibraryHelper.CheckResponseAndLog(COMConcertLibrary.ConcertReport_(out string report));
+				PrintHelper.PrintReport(printer, report);
+			}
+			finally
+			{
+				ConcertLibraryHelper.ClosePortAndLog();
+			}
+		}
+
 		private static AuthData ProcessPayment(bool refund, decimal sum, int order, string table, DateTime date, IReceiptPrinter printer, IViewManager viewManager)
 		{
 			ProgressBarHelper.SetProgressBar(viewManager);

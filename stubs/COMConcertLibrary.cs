@@ -61,6 +61,10 @@ namespace com.ingenico.cli.comconcert
 		private static string _logPath;
 		private static bool _log;
 		private static int _txn;
+		private static int _sales;
+		private static int _refunds;
+		private static long _salesSum;
+		private static long _refundsSum;
 
 		public static void LoadLibrary(string path)
 		{
@@ -123,15 +127,45 @@ namespace com.ingenico.cli.comconcert
 				return ConcertErrMsg.E_TIMEOUT;
 			SerialPortSend request = _request.Value;
 			_request = null;
+			bool refund = request.PayType == (byte)ConcertPayType.STPOS_PAY_CREDIT_REFUND;
 			if (status == ConcertTxnStatus.STPOS_TRANS_STATUS_SUCCEEDED)
-				receipt = Receipt(request);
+			{
+				receipt = Receipt(request, refund);
+				if (refund)
+				{
+					_refunds++;
+					_refundsSum += request.Amount;
+				}
+				else
+				{
+					_sales++;
+					_salesSum += request.Amount;
+				}
+			}
 			Log("ANSWER " + status + " " + receipt);
 			return ConcertErrMsg.A_OK;
 		}
 
-		private static string Receipt(SerialPortSend request)
+		/// <summary>
+		/// The succeeded sales and refunds since the last report; the report starts the count again.
+		/// </summary>
+		public static ConcertErrMsg ConcertReport_(out string report)
 		{
-			bool refund = request.PayType == (byte)ConcertPayType.STPOS_PAY_CREDIT_REFUND;
+			report = null;
+			if (!_open)
+				return ConcertErrMsg.E_PORT_CLOSE;
+			report = new XElement("CREDIT_CARD_RECEIPT", new XElement("RECEIPT", new XAttribute("STYPE", "REPORT"),
+				Line("1", "SALES", "SALES " + _sales + " " + Major(_salesSum)),
+				Line("2", "REFUNDS", "REFUNDS " + _refunds + " " + Major(_refundsSum)),
+				Line("3", "NET", "NET " + Major(_salesSum - _refundsSum)))).ToString();
+			_sales = _refunds = 0;
+			_salesSum = _refundsSum = 0;
+			Log("REPORT " + report);
+			return ConcertErrMsg.A_OK;
+		}
+
+		private static string Receipt(SerialPortSend request, bool refund)
+		{
 			string pan = CardNumber.Substring(0, 4) + "*" + CardNumber.Substring(CardNumber.Length - 4);
 			string authCode = _random.Next(1000000).ToString("D6");
 			int txn = ++_txn;

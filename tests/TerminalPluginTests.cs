@@ -193,6 +193,30 @@ namespace Tests
 		}
 
 		[Fact]
+		public void SessionClosingPrintsTheReportOfSalesAndRefunds()
+		{
+			_plugin.OnCafeSessionClosing(new RecordingPrinter());
+			Pay(12.34m);
+			_plugin.Refund(5m, 7, "5", DateTime.Now, _printer, _viewManager);
+			_printer.Slips.Clear();
+
+			_plugin.OnCafeSessionClosing(_printer);
+
+			Assert.Single(_printer.Slips);
+			Assert.Equal(new[] { "SALES 1 12.34", "REFUNDS 1 5.00", "NET 7.34" }, _printer.Lines(0));
+			try
+			{
+				Settings.Default["CafeSessionClosingReport"] = false;
+				_plugin.OnCafeSessionClosing(_printer);
+				Assert.Single(_printer.Slips);
+			}
+			finally
+			{
+				Settings.Default["CafeSessionClosingReport"] = true;
+			}
+		}
+
+		[Fact]
 		public void TerminalLibraryLogsToTheLogPath()
 		{
 			Pay(2.5m);
