@@ -36,7 +36,7 @@ namespace Resto.Front.Api.GlobalPayPlugin
 			ConcertLibraryHelper.CheckConnectionAndLog(ConcertLibraryHelper.LoadLibrary());
 			try
 			{
-				ConcertLibraryHelper.LogResult();
+				ConcertLibraryHelper.ConfigureLibraryLog();
 				ConcertLibraryHelper.CheckResponseAndLog(COMConcertLibrary.ConcertReport_(out string report));
 				PrintHelper.PrintReport(printer, report);
 			}
@@ -54,7 +54,7 @@ namespace Resto.Front.Api.GlobalPayPlugin
 				ConcertLibraryHelper.CheckConnectionAndLog(ConcertLibraryHelper.LoadLibrary());
 				try
 				{
-					ConcertLibraryHelper.LogResult();
+					ConcertLibraryHelper.ConfigureLibraryLog();
 					var request = new COMConcertLibrary.SerialPortSend
 					{
 						Amount = sum.ToMoneyInt(),

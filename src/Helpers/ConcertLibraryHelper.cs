@@ -54,9 +54,9 @@ namespace Resto.Front.Api.GlobalPayPlugin.Helpers
 		/// <summary>
 		/// Same contract as the connection check: anything but A_OK logs and throws.
 		/// </summary>
-		internal static void CheckResponseAndLog(COMConcertLibrary.ConcertErrMsg sendRequest)
+		internal static void CheckResponseAndLog(COMConcertLibrary.ConcertErrMsg response)
 		{
-			switch (sendRequest)
+			switch (response)
 			{
 				case COMConcertLibrary.ConcertErrMsg.A_OK:
 					PluginContext.Log.Info(Resources.None);
@@ -132,7 +132,7 @@ namespace Resto.Front.Api.GlobalPayPlugin.Helpers
 		/// The log path is set first, then library logging is switched on or off (1 or 0) according
 		/// to EnableLogs.
 		/// </summary>
-		internal static void LogResult()
+		internal static void ConfigureLibraryLog()
 		{
 			COMConcertLibrary.ConcertLog_SetPath_(_logPath);
 			COMConcertLibrary.ConcertLog_((uint)_enable_log);

@@ -7,9 +7,9 @@ namespace Resto.Front.Api.GlobalPayPlugin.Helpers
 	/// </summary>
 	internal static class ProgressBarHelper
 	{
-		internal static void SetProgressBar(IViewManager _vm)
+		internal static void SetProgressBar(IViewManager viewManager)
 		{
-			TerminalPlugin._vm = _vm;
+			TerminalPlugin._vm = viewManager;
 		}
 
 		internal static void UnsetProgressBar()
