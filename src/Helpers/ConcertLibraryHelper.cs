@@ -125,7 +125,6 @@ namespace Resto.Front.Api.GlobalPayPlugin.Helpers
 				return;
 			}
 			PluginContext.Log.Info("UNKNOWN ERROR");
-			return;
 		}
 
 		/// <summary>
